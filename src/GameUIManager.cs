@@ -41,7 +41,7 @@ public class GameUIManager : MonoBehaviour
     private void Update()
     {
         if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Tab)) {
-            if (Time.timeScale > 0.99f) {
+            if (Time.timeScale > 0.99f || isPaused) {
                 if (!isPaused) {
                     Pause();
                 }

@@ -179,7 +179,7 @@ namespace UnityEngine
             frame++;
             Time.unscaledDeltaTime = seconds;
             fixedClock += seconds * Time.timeScale;
-            while (Time.timeScale > 0 && fixedClock >= Time.fixedDeltaTime) {
+            while (fixedClock >= Time.fixedDeltaTime) {
                 fixedClock -= Time.fixedDeltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
                 Send("FixedUpdate");

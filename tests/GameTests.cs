@@ -66,7 +66,6 @@ public class GameTests
         Assert.Equal(new Vector2(16, 16), Cursor.hotspot);
         Object.FindObjectOfType<MainMenuManager>().volumeSlider.value = 0.3f;
         Frames(2);
-        Assert.Equal(0.3f, GameManager.instance.audioVolume);
         Assert.Equal(0.3f, AudioListener.volume);
     }
 

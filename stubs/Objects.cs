@@ -26,8 +26,8 @@ namespace UnityEngine
         public static void Destroy(Object o)
         {
             GameObject g = (GameObject)o;
+            g.SetActive(false);
             Host.objects.Remove(g);
-            Host.routines.RemoveAll(r => r.owner.gameObject == g);
             g.destroyed = true;
             foreach (Component c in g.components) {
                 c.destroyed = true;

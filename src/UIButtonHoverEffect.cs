@@ -16,6 +16,7 @@ public class UIButtonHoverEffect : MonoBehaviour
 
     private void Start()
     {
+        StopAllCoroutines();
         StartCoroutine(uiUpdate());
     }
 

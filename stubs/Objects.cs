@@ -126,6 +126,11 @@ namespace UnityEngine
         {
             Host.Step(new Host.Routine { owner = this, body = routine });
         }
+
+        public void StopAllCoroutines()
+        {
+            Host.routines.RemoveAll(r => r.owner == this);
+        }
     }
 
     public class WaitForSeconds

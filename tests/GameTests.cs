@@ -99,7 +99,9 @@ public class GameTests
         Transform button = Scenes.playButton.transform;
         Time.timeScale = 0;
         Scenes.playButton.onHoverEnter();
-        Frames(30);
+        Frames(1);
+        Assert.Equal(1.04f, button.localScale.x, 3);
+        Frames(29);
         Assert.InRange(button.localScale.x, 1.19f, 1.2f);
         Assert.True(audio.button1.isPlaying);
         Scenes.playButton.onHoverExit();

@@ -80,18 +80,18 @@ public class GameUIManager : MonoBehaviour
     public string convertSecondsToText(float seconds)
     {
         int roundSeconds = Mathf.RoundToInt(seconds);
-        int minutes = roundSeconds / 600;
+        int minuteTens = roundSeconds / 600;
 
-        int remaining = roundSeconds - minutes * 600;
-        int sec1 = remaining / 60;
+        int remaining = roundSeconds - minuteTens * 600;
+        int minuteUnits = remaining / 60;
 
-        remaining = roundSeconds - minutes * 600 - sec1 * 60;
-        int sec2 = remaining / 10;
+        remaining = roundSeconds - minuteTens * 600 - minuteUnits * 60;
+        int secondTens = remaining / 10;
 
 
-        int milliSec1 = roundSeconds - minutes * 600 - sec1 * 60 - sec2 * 10;
+        int secondUnits = roundSeconds - minuteTens * 600 - minuteUnits * 60 - secondTens * 10;
 
-        return minutes.ToString() + sec1.ToString() + ":" + sec2.ToString() + milliSec1.ToString();
+        return minuteTens.ToString() + minuteUnits.ToString() + ":" + secondTens.ToString() + secondUnits.ToString();
     }
 
     public void setPercentageUI(int percent)

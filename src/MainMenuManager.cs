@@ -20,8 +20,8 @@ public class MainMenuManager : MonoBehaviour
 
         targetQuitPos = quit.transform.localPosition;
 
-        foreach (string i in soundsToPlay) {
-            AudioManager.instance.TryPlaySound(i, true, true);
+        foreach (string sound in soundsToPlay) {
+            AudioManager.instance.TryPlaySound(sound, true, true);
         }
 
     }

@@ -87,7 +87,7 @@ public class SprayComponent : MonoBehaviour
 
     void MakeSplash(Vector2 worldPosition, bool isInBetween)
     {
-        float dist = Vector2.Distance(worldPosition, (Vector2)transform.position);
+        float dist = Vector2.Distance(worldPosition, transform.position);
         if (dist > maxDistance) {
             particle.Stop();
             AudioManager.instance.StopSound("spray");
@@ -165,10 +165,9 @@ public class SprayComponent : MonoBehaviour
     public void ColourBetween(Vector2 startPoint, Vector2 endPoint)
     {
         float distance = Vector2.Distance(startPoint, endPoint);
-        Vector2 pos = startPoint;
         float interpolate = 1f / distance;
         for (float fraction = 0; fraction <= 1; fraction = fraction + interpolate) {
-            pos = Vector2.Lerp(startPoint, endPoint, fraction);
+            Vector2 pos = Vector2.Lerp(startPoint, endPoint, fraction);
             MakeSplash(pos, true);
         }
     }
@@ -197,7 +196,7 @@ public class SprayComponent : MonoBehaviour
     {
         particle.Play();
 
-        float dist = Vector2.Distance(worldPos, (Vector2)transform.position);
+        float dist = Vector2.Distance(worldPos, transform.position);
 
         Vector2 dir = (worldPos - (Vector2)transform.position).normalized;
 
@@ -214,13 +213,12 @@ public class SprayComponent : MonoBehaviour
     public Vector2 WorldToPixelCoordinates(Vector2 worldPosition)
     {
         var localPosition = drawingTransform.InverseTransformPoint(worldPosition);
-        var sprite = drawingSprite;
 
-        float pixelWidth = sprite.rect.width;
-        float pixelHeight = sprite.rect.height;
+        float pixelWidth = drawingSprite.rect.width;
+        float pixelHeight = drawingSprite.rect.height;
 
 
-        var pixelsPerUnit = pixelWidth / sprite.bounds.size.x * drawingTransform.localScale.x;
+        var pixelsPerUnit = pixelWidth / drawingSprite.bounds.size.x * drawingTransform.localScale.x;
 
         var centeredX = localPosition.x * pixelsPerUnit + pixelWidth / 2;
         var centeredY = localPosition.y * pixelsPerUnit + pixelHeight / 2;
